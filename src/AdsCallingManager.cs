@@ -139,6 +139,7 @@ public class AdsCallingManager : MonoBehaviour
                 }
 
             }
+            www.Dispose();
 
         }
 

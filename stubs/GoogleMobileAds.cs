@@ -55,6 +55,11 @@ namespace GoogleMobileAds.Api
             }
         }
 
+        public void Destroy()
+        {
+            loaded = false;
+        }
+
         public bool IsLoaded()
         {
             return loaded;

@@ -219,7 +219,7 @@ namespace UnityEngine.Networking
         public string text { get { return Encoding.UTF8.GetString(data); } }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         string url;
@@ -258,6 +258,11 @@ namespace UnityEngine.Networking
                 error = e.GetBaseException().Message;
             }
             return this;
+        }
+
+        public void Dispose()
+        {
+            downloadHandler.data = null;
         }
     }
 }
