@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 
 
-[SerializeField]
+[System.Serializable]
 public class AdIdsFromServer
 {
     public string BundleId;

@@ -192,10 +192,6 @@ namespace UnityEngine
         }
     }
 
-    public class SerializeField : Attribute
-    {
-    }
-
     // Stand-in for the leaderboard service behind Unity's Social API.
     public static class Social
     {
