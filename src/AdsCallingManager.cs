@@ -120,7 +120,6 @@ public class AdsCallingManager : MonoBehaviour
             }
             else
             {
-                byte[] results = www.downloadHandler.data;
                 ParseJsonToArrays(www.downloadHandler);
                 SettingGameAdIdsToDataBase();
                 if (IdsFoundCheck())
